@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using Microsoft.Phone.Controls;
 
@@ -18,7 +17,6 @@ using System.Windows.Media.Imaging;
 
 
 using System.Xml.Linq;
-using System.Windows.Markup;
 using Microsoft.Phone.Scheduler;
 
 using System.Windows.Ink;
@@ -43,7 +41,6 @@ using Microsoft.Phone.Tasks;
 using Microsoft.Xna.Framework.Media;
 using ImageTools;
 using ImageTools.IO.Png;
-using ImageTools.Utils;
 using System.Windows.Media.Imaging;
 
 
