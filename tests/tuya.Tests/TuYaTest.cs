@@ -81,6 +81,11 @@ namespace tuya.Tests
             note.RaiseMouseLeftButtonUp(new Point(xy[xy.Length - 2], xy[xy.Length - 1]));
         }
 
+        protected static string Points(Stroke stroke)
+        {
+            return string.Join(" ", stroke.StylusPoints.Select(point => point.X + "," + point.Y));
+        }
+
         // a note saved earlier, "data/TuYa 2020-01-<day> 10-00-00 0<colour>.ink", holding one stroke at (day, day)
         protected string MakeNote(int day, int colour)
         {
