@@ -492,7 +492,7 @@ namespace tuya
 
                 bitmap.Render(captureElement, new TranslateTransform());
 
-                string filename = "screenshots\\TuYa " + DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss", System.Globalization.DateTimeFormatInfo.InvariantInfo) + FILEEXTENSIONPICTURES;
+                string filename = "screenshots/TuYa " + DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss", System.Globalization.DateTimeFormatInfo.InvariantInfo) + FILEEXTENSIONPICTURES;
 
                 //delete the previous file if present.
 

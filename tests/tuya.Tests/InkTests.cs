@@ -17,6 +17,7 @@ namespace tuya.Tests
             Start();
             Draw(100, 100, 150, 150, 200, 120);
             Tap("btnExit");
+            Assert.True(quit);
 
             string note = Notes().Single();
             Assert.Matches(@"^data/TuYa \d{4}-\d\d-\d\d \d\d-\d\d-\d\d 00\.ink$", note);

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Imaging;
 using Microsoft.Phone.Scheduler;
 using Xunit;
 
@@ -23,7 +22,7 @@ namespace tuya.Tests
 
             Assert.Equal(newest, page.filename);
             Assert.Equal(2, Strokes.Single().StylusPoints.Single().X);
-            Assert.Equal("images/bgG.jpg", ((BitmapImage)Element<Image>("imgBackground").Source).UriSource.OriginalString);
+            Assert.Equal("images/bgG.jpg", Background());
             Assert.True(store.FileExists("data/TuYa 2020-01-01 10-00-00 01.ink.small.png"));
             Assert.False(store.FileExists("data/TuYa 2020-01-01 10-00-00 01.ink.small"));
             Assert.Equal("future", ScheduledActionService.GetActions<ScheduledNotification>().Single().Name);
@@ -40,7 +39,7 @@ namespace tuya.Tests
 
             Assert.Null(page.filename);
             Assert.Empty(Strokes);
-            Assert.Equal("images/bgY.jpg", ((BitmapImage)Element<Image>("imgBackground").Source).UriSource.OriginalString);
+            Assert.Equal("images/bgY.jpg", Background());
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
+using System.Windows.Media.Imaging;
 using Microsoft.Phone.Scheduler;
 using Microsoft.Phone.Shell;
 using SkiaSharp;
@@ -79,6 +80,11 @@ namespace tuya.Tests
                 note.RaiseMouseMove(new Point(xy[i], xy[i + 1]));
             }
             note.RaiseMouseLeftButtonUp(new Point(xy[xy.Length - 2], xy[xy.Length - 1]));
+        }
+
+        protected string Background()
+        {
+            return ((BitmapImage)Element<Image>("imgBackground").Source).UriSource.OriginalString;
         }
 
         protected static string Points(Stroke stroke)
