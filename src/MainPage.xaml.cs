@@ -2191,8 +2191,8 @@ namespace tuya
             ReminderDatum = DateTime.Now.Date;
 
             ReminderNow = DateTime.Now.AddMinutes(this.reminderTimes[this.reminderSelection]);
-            ReminderPlus = ReminderDatum + ReminderNow.TimeOfDay;
-            ReminderPlusPast = ReminderDatum + ReminderNow.TimeOfDay;
+            ReminderPlus = ReminderNow.Date + ReminderNow.TimeOfDay;
+            ReminderPlusPast = ReminderNow.Date + ReminderNow.TimeOfDay;
 
             try
             {

@@ -41,7 +41,11 @@ namespace tuya.Tests
                 Directory.Delete("MediaLibrary", true);
             }
             Console.SetIn(new StringReader(""));
+            Console.SetOut(output);
         }
+
+        // what the phone printed: tiles, reminders, pictures saved
+        protected readonly StringWriter output = new StringWriter();
 
         protected void Start(string uri = "/MainPage.xaml")
         {
@@ -113,6 +117,18 @@ namespace tuya.Tests
         protected string[] Notes()
         {
             return store.GetFileNames("data/*.ink").OrderBy(name => name).Select(name => "data/" + name).ToArray();
+        }
+
+        // a photo of that size, for the photo chooser or the media library
+        protected static string Photo(int width, int height)
+        {
+            string path = Path.Combine(Path.GetTempPath(), $"tuya-photo-{width}x{height}.png");
+            using (var bitmap = new SKBitmap(width, height))
+            using (SKData png = bitmap.Encode(SKEncodedImageFormat.Png, 100))
+            {
+                File.WriteAllBytes(path, png.ToArray());
+            }
+            return path;
         }
 
         protected SKBitmap Picture(string path)
