@@ -57,7 +57,7 @@ namespace System.Windows
             }
         }
 
-        internal static Type FindType(XName name)
+        static Type FindType(XName name)
         {
             return XamlNamespaces.ClrNamespaces(name.NamespaceName)
                 .SelectMany(ns => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(ns + "." + name.LocalName)))
