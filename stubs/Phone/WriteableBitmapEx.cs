@@ -36,9 +36,9 @@ namespace System.Windows.Media.Imaging
             using (SKBitmap target = Skia.ToBitmap(bmp))
             using (SKBitmap image = Skia.ToBitmap(source))
             using (var canvas = new SKCanvas(target))
-            using (var paint = new SKPaint { BlendMode = blendMode == BlendMode.None ? SKBlendMode.Src : SKBlendMode.SrcOver })
+            using (SKColorFilter tint = SKColorFilter.CreateBlendMode(new SKColor(color.R, color.G, color.B, color.A), SKBlendMode.Modulate))
+            using (var paint = new SKPaint { BlendMode = blendMode == BlendMode.None ? SKBlendMode.Src : SKBlendMode.SrcOver, ColorFilter = tint })
             {
-                paint.ColorFilter = SKColorFilter.CreateBlendMode(new SKColor(color.R, color.G, color.B, color.A), SKBlendMode.Modulate);
                 var from = SKRect.Create((float)sourceRect.X, (float)sourceRect.Y, (float)sourceRect.Width, (float)sourceRect.Height);
                 from.Intersect(SKRect.Create(image.Width, image.Height));
                 canvas.DrawBitmap(image, from, SKRect.Create((float)destPosition.X, (float)destPosition.Y, from.Width, from.Height), paint);
