@@ -1,6 +1,10 @@
-// Stand-in for the phone's Microsoft.Phone.Scheduler: reminders kept in memory; each change prints one line.
+// Stand-in for the phone's Microsoft.Phone.Scheduler: reminders, which outlive the app as on a phone: kept in the
+// file Phone/reminders.txt in the current directory, a reminder a line (name, begin and expiration time, title, content,
+// recurrence, NavigationUri, split by tabs), read when first asked and written on each change; each change prints one line.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 
 namespace Microsoft.Phone.Scheduler
@@ -41,23 +45,47 @@ namespace Microsoft.Phone.Scheduler
 
     public static class ScheduledActionService
     {
-        static readonly Dictionary<string, ScheduledAction> actions = new Dictionary<string, ScheduledAction>();
+        const string Folder = "Phone";
+        static readonly string path = Path.Combine(Folder, "reminders.txt");
+        static Dictionary<string, ScheduledAction> actions;
+
+        static Dictionary<string, ScheduledAction> Actions => actions ??= File.Exists(path)
+            ? File.ReadAllLines(path).Select(line => line.Split('\t')).ToDictionary(fields => fields[0], fields => (ScheduledAction)new Reminder(fields[0])
+            {
+                BeginTime = DateTime.Parse(fields[1], CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind),
+                ExpirationTime = DateTime.Parse(fields[2], CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind),
+                Title = fields[3],
+                Content = fields[4],
+                RecurrenceType = Enum.Parse<RecurrenceInterval>(fields[5]),
+                NavigationUri = fields[6] == "" ? null : new Uri(fields[6], UriKind.Relative),
+            })
+            : new Dictionary<string, ScheduledAction>();
+
+        static void Save()
+        {
+            Directory.CreateDirectory(Folder);
+            File.WriteAllLines(path, actions.Values.Cast<Reminder>().Select(reminder => string.Join("\t", reminder.Name,
+                reminder.BeginTime.ToString("o"), reminder.ExpirationTime.ToString("o"), reminder.Title, reminder.Content,
+                reminder.RecurrenceType, reminder.NavigationUri?.OriginalString)));
+        }
 
         public static void Add(ScheduledAction action)
         {
-            actions.Add(action.Name, action);
+            Actions.Add(action.Name, action);
+            Save();
             Console.WriteLine($"reminder added: {action.BeginTime:yyyy-MM-dd HH:mm:ss} {(action as Reminder)?.NavigationUri}");
         }
 
         public static void Remove(string name)
         {
-            actions.Remove(name);
+            Actions.Remove(name);
+            Save();
             Console.WriteLine($"reminder removed: {name}");
         }
 
         public static IEnumerable<T> GetActions<T>() where T : ScheduledAction
         {
-            return actions.Values.OfType<T>().ToList();
+            return Actions.Values.OfType<T>().ToList();
         }
     }
 }

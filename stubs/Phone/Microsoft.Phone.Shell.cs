@@ -1,7 +1,9 @@
 // Stand-in for the phone's Microsoft.Phone.Shell: the status bar, which has nothing to draw here, and the
-// Start screen's tiles, kept in memory; each change prints one line.
+// Start screen's tiles, which outlive the app as on a phone: kept in the file Phone/tiles.txt in the current
+// directory, a tile's NavigationUri a line, read when first asked and written on each change; each change prints one line.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows;
 
@@ -39,20 +41,27 @@ namespace Microsoft.Phone.Shell
 
     public sealed class ShellTile
     {
-        static readonly List<ShellTile> tiles = new List<ShellTile>();
+        const string Folder = "Phone";
+        static readonly string path = Path.Combine(Folder, "tiles.txt");
+        static List<ShellTile> tiles;
 
         ShellTile(Uri navigationUri)
         {
             NavigationUri = navigationUri;
         }
 
-        public static IEnumerable<ShellTile> ActiveTiles => tiles.ToList();
+        public static IEnumerable<ShellTile> ActiveTiles => Tiles.ToList();
+
+        static List<ShellTile> Tiles => tiles ??= File.Exists(path)
+            ? File.ReadAllLines(path).Select(line => new ShellTile(new Uri(line, UriKind.Relative))).ToList()
+            : new List<ShellTile>();
 
         public Uri NavigationUri { get; }
 
         public static void Create(Uri navigationUri, ShellTileData initialData)
         {
-            tiles.Add(new ShellTile(navigationUri));
+            Tiles.Add(new ShellTile(navigationUri));
+            Save();
             Print("pinned", navigationUri, initialData);
         }
 
@@ -63,8 +72,15 @@ namespace Microsoft.Phone.Shell
 
         public void Delete()
         {
-            tiles.Remove(this);
+            Tiles.Remove(this);
+            Save();
             Print("removed", NavigationUri, null);
+        }
+
+        static void Save()
+        {
+            Directory.CreateDirectory(Folder);
+            File.WriteAllLines(path, tiles.Select(tile => tile.NavigationUri.OriginalString));
         }
 
         static void Print(string what, Uri navigationUri, ShellTileData data)
