@@ -115,6 +115,7 @@ namespace tuya
 
         public bool ReminderLoaded;
         public bool TileLoaded;
+        public bool TokenLoaded;
 
         IsolatedStorageFile _isf;
 
@@ -363,8 +364,8 @@ namespace tuya
                                         byte.Parse(drawingAttributesXML.Attribute("OutlineColor").Value.Substring(7, 2), System.Globalization.NumberStyles.HexNumber)
                                         );
 
-                                    drawingAttributeslocal.Width = Double.Parse(drawingAttributesXML.Attribute("Width").Value);
-                                    drawingAttributeslocal.Height = Double.Parse(drawingAttributesXML.Attribute("Height").Value);
+                                    drawingAttributeslocal.Width = Double.Parse(drawingAttributesXML.Attribute("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
+                                    drawingAttributeslocal.Height = Double.Parse(drawingAttributesXML.Attribute("Height").Value, System.Globalization.CultureInfo.InvariantCulture);
                                     drawingAttributes = drawingAttributeslocal;
                                 }
 
@@ -377,8 +378,8 @@ namespace tuya
                                     {
                                         stroke.StylusPoints.Add(new StylusPoint()
                                         {
-                                            X = Double.Parse(stylusPoint.Attribute("X").Value),
-                                            Y = Double.Parse(stylusPoint.Attribute("Y").Value),
+                                            X = Double.Parse(stylusPoint.Attribute("X").Value, System.Globalization.CultureInfo.InvariantCulture),
+                                            Y = Double.Parse(stylusPoint.Attribute("Y").Value, System.Globalization.CultureInfo.InvariantCulture),
                                         });
                                     }
                                     strokeCollection.Add(stroke);
@@ -409,8 +410,8 @@ namespace tuya
                                             bitmap.SetSource(stream);
                                         }
                                         this.pictures[picturesCount].Source = bitmap;
-                                        this.pictures[picturesCount].Height = Double.Parse(pictures.Attribute("Height").Value);
-                                        this.pictures[picturesCount].Width = Double.Parse(pictures.Attribute("Width").Value);
+                                        this.pictures[picturesCount].Height = Double.Parse(pictures.Attribute("Height").Value, System.Globalization.CultureInfo.InvariantCulture);
+                                        this.pictures[picturesCount].Width = Double.Parse(pictures.Attribute("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
                                         this.pictures[picturesCount].Stretch = Stretch.Uniform;
 
                                         this.pictures[picturesCount].HorizontalAlignment = HorizontalAlignment.Left; ;
@@ -1042,6 +1043,7 @@ namespace tuya
             {
                 m_stackRemovedStrokes.Push(this.inkSurface.Strokes.Last<Stroke>());
                 this.inkSurface.Strokes.RemoveAt(this.inkSurface.Strokes.Count - 1);
+                this.isDirty = true;
             }
 
         }
@@ -1051,6 +1053,7 @@ namespace tuya
             if (m_stackRemovedStrokes != null && m_stackRemovedStrokes.Count > 0)
             {
                 this.inkSurface.Strokes.Add(m_stackRemovedStrokes.Pop());
+                this.isDirty = true;
             }
         }
 
@@ -2343,7 +2346,7 @@ namespace tuya
 
             // Coming From MediaLibrary?
             IDictionary<string, string> qs = this.NavigationContext.QueryString;
-            if (qs.ContainsKey("token"))
+            if ((qs.ContainsKey("token")) && (!TokenLoaded))
             {
                 this.isNew = true;
                 PageSave();
@@ -2360,6 +2363,7 @@ namespace tuya
                 PhotoChooserSaved();
 
                 PageLoad();
+                TokenLoaded = true;
             }
         }
 

@@ -1,7 +1,11 @@
 // Stand-in for the phone's photo picker: it reads the chosen photo's path from standard input
-// (an empty line, or the end of input, cancels) and raises Completed.
+// (an empty line, or the end of input, cancels) and raises Completed; then, as on a phone, the app comes back
+// to the page that showed it, which is navigated to again.
 using System;
 using System.IO;
+using System.Windows;
+using System.Windows.Navigation;
+using Microsoft.Phone.Controls;
 
 namespace Microsoft.Phone.Tasks
 {
@@ -15,6 +19,7 @@ namespace Microsoft.Phone.Tasks
             string path = Console.ReadLine();
             var result = string.IsNullOrEmpty(path) ? new PhotoResult(TaskResult.Cancel, null) : new PhotoResult(TaskResult.OK, File.OpenRead(path));
             Completed?.Invoke(this, result);
+            ((PhoneApplicationPage)((PhoneApplicationFrame)Application.Current.RootVisual).Content).OnNavigatedTo(new NavigationEventArgs());
         }
     }
 

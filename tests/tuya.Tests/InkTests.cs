@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -40,6 +41,23 @@ namespace tuya.Tests
             Assert.Equal("#FF0000FF", loaded.DrawingAttributes.Color.ToString());
             Assert.Equal(8, loaded.DrawingAttributes.Width);
             Assert.Equal("100,100 150,150 200,120", Points(loaded));
+
+            // a phone whose language writes a decimal comma reads the note as it was written
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = ",";
+            CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator = ".";
+            try
+            {
+                Draw(10.5, 20.5, 30, 40);
+                Tap("btnExit");
+                Start();
+                Assert.Equal((10.5, 20.5), (Strokes.Last().StylusPoints[0].X, Strokes.Last().StylusPoints[0].Y));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -109,6 +127,15 @@ namespace tuya.Tests
             Assert.Equal("100,100 200,100", Points(Strokes.Single()));
             Tap("btnRedo");
             Assert.Equal(new[] { "100,100 200,100", "100,200 200,200" }, Strokes.Select(Points));
+
+            // taken back or put back after the note was saved, a stroke is saved when the note is left
+            Tap("btnOthersMenu", "btnOthersMenu", "btnUndo", "btnExit");
+            Start();
+            Assert.Equal("100,100 200,100", Points(Strokes.Single()));
+            Draw(100, 200, 200, 200);
+            Tap("btnUndo", "btnOthersMenu", "btnOthersMenu", "btnRedo", "btnExit");
+            Start();
+            Assert.Equal(2, Strokes.Count);
         }
 
         [Fact]

@@ -138,6 +138,12 @@ namespace tuya.Tests
             Assert.Equal(note, page.filename);
             Assert.True(store.FileExists(note + ".00.png"));
             Assert.Equal((430, 215), (ShownPicture().PixelWidth, ShownPicture().PixelHeight));
+
+            // back from the photo chooser, the page is navigated to again: the hub's picture makes no second note
+            Console.SetIn(new StringReader(Photo(100, 100)));
+            Tap("btnOthersMenu", "btnPictureMenu");
+            Assert.Equal(note, Notes().Single(name => name != older));
+            Assert.Equal((430, 430), (ShownPicture().PixelWidth, ShownPicture().PixelHeight));
         }
     }
 }
