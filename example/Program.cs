@@ -39,7 +39,7 @@ namespace example
                 UIElement note = Visible(page).OfType<InkPresenter>().FirstOrDefault();
                 switch (words[0])
                 {
-                    case "tap":
+                    case "tap" when words.Length > 1:
                         var element = Visible(page).OfType<FrameworkElement>().FirstOrDefault(e => e.Name == words[1]);
                         if (element == null)
                         {
@@ -49,19 +49,19 @@ namespace example
                         element.RaiseMouseLeftButtonDown(new Point());
                         element.RaiseMouseLeftButtonUp(new Point());
                         break;
-                    case "down":
-                        note?.RaiseMouseLeftButtonDown(At(words));
+                    case "down" when At(words, out Point at):
+                        note?.RaiseMouseLeftButtonDown(at);
                         break;
-                    case "move":
-                        note?.RaiseMouseMove(At(words));
+                    case "move" when At(words, out Point at):
+                        note?.RaiseMouseMove(at);
                         break;
-                    case "up":
-                        note?.RaiseMouseLeftButtonUp(At(words));
+                    case "up" when At(words, out Point at):
+                        note?.RaiseMouseLeftButtonUp(at);
                         break;
                     case "back":
                         page.RaiseBackKeyPress();
                         break;
-                    case "launch":
+                    case "launch" when words.Length > 1:
                         Launch(line.Substring(line.IndexOf("launch") + "launch".Length).Trim());
                         break;
                     case "screen":
@@ -82,9 +82,13 @@ namespace example
             app.RootFrame.Navigate(new Uri(uri, UriKind.Relative));
         }
 
-        static Point At(string[] words)
+        // the point X Y that the words give, if they give one
+        static bool At(string[] words, out Point at)
         {
-            return new Point(double.Parse(words[1]), double.Parse(words[2]));
+            double x = 0, y = 0;
+            bool given = words.Length > 2 && double.TryParse(words[1], out x) && double.TryParse(words[2], out y);
+            at = new Point(x, y);
+            return given;
         }
 
         // the elements the user can see: each visible one whose parents are all visible
