@@ -15,34 +15,16 @@ using System.IO.IsolatedStorage;
 using Microsoft.Phone.Shell;
 using System.Windows.Media.Imaging;
 
-
 using System.Xml.Linq;
 using Microsoft.Phone.Scheduler;
-
-using System.Windows.Ink;
-using System.Xml.Linq;
-
-
-
-using System.Windows.Controls;
-
-
-using System.Windows.Input;
-using System.Windows.Media;
-
 
 using ImageTools;
 using ImageTools.IO;
 using System.Windows.Resources;
-using System.IO.IsolatedStorage;
 
-using Microsoft.Phone.Shell;
 using Microsoft.Phone.Tasks;
 using Microsoft.Xna.Framework.Media;
-using ImageTools;
 using ImageTools.IO.Png;
-using System.Windows.Media.Imaging;
-
 
 namespace tuya
 {
