@@ -863,7 +863,7 @@ namespace tuya
 
         private void inkSurface_MouseMove(object sender, MouseEventArgs e)
         {
-            if ((int)PenType == (int)PENTYPE.PEN && _inkStroke != null)
+            if (PenType == PENTYPE.PEN && _inkStroke != null)
             {
                 _inkStroke.StylusPoints.Add(e.StylusDevice.GetStylusPoints(inkSurface));
             }
@@ -918,7 +918,7 @@ namespace tuya
 
 
 
-                if ((int)PenType == (int)PENTYPE.PEN)
+                if (PenType == PENTYPE.PEN)
                 {
                     _inkStroke = new Stroke(e.StylusDevice.GetStylusPoints(inkSurface));
                     //DrawingAttributes 
@@ -1372,7 +1372,7 @@ namespace tuya
 
             this.btnEraser.Source = Zbytmap;
 
-            if ((int)PenType == (int)PENTYPE.PEN) { this.btnPenMenu.Source = this.btnPen.Source; }
+            if (PenType == PENTYPE.PEN) { this.btnPenMenu.Source = this.btnPen.Source; }
             if (PenType == PENTYPE.ERASER) { this.btnPenMenu.Source = this.btnEraser.Source; }
 
 
@@ -1430,7 +1430,7 @@ namespace tuya
             if (this.penSizeMenu)
             {
                 Color color = this.penColors[this.PenColor];
-                if ((int)PenType == (int)PENTYPE.PEN) { color = this.penColors[this.PenColor]; }
+                if (PenType == PENTYPE.PEN) { color = this.penColors[this.PenColor]; }
 
                 WriteableBitmap Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
                 Zbytmap.FillRectangle(16, 36 - penSizes[0] / 2, 50, 36 + penSizes[0] / 2, color);
@@ -1438,32 +1438,32 @@ namespace tuya
                 this.btnPenSizeMenu0.Source = Zbytmap;
 
                 Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 36 - (int)penSizes[1] / 2, 50, 36 + (int)penSizes[1] / 2, color);
+                Zbytmap.FillRectangle(16, 36 - penSizes[1] / 2, 50, 36 + penSizes[1] / 2, color);
                 Zbytmap.Invalidate();
                 this.btnPenSizeMenu1.Source = Zbytmap;
 
                 Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 36 - (int)penSizes[2] / 2, 50, 36 + (int)penSizes[2] / 2, color);
+                Zbytmap.FillRectangle(16, 36 - penSizes[2] / 2, 50, 36 + penSizes[2] / 2, color);
                 Zbytmap.Invalidate();
                 this.btnPenSizeMenu2.Source = Zbytmap;
 
                 Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 36 - (int)penSizes[3] / 2, 50, 36 + (int)penSizes[3] / 2, color);
+                Zbytmap.FillRectangle(16, 36 - penSizes[3] / 2, 50, 36 + penSizes[3] / 2, color);
                 Zbytmap.Invalidate();
                 this.btnPenSizeMenu3.Source = Zbytmap;
 
                 Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 36 - (int)penSizes[4] / 2, 50, 36 + (int)penSizes[4] / 2, color);
+                Zbytmap.FillRectangle(16, 36 - penSizes[4] / 2, 50, 36 + penSizes[4] / 2, color);
                 Zbytmap.Invalidate();
                 this.btnPenSizeMenu4.Source = Zbytmap;
 
                 Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 36 - (int)penSizes[5] / 2, 50, 36 + (int)penSizes[5] / 2, color);
+                Zbytmap.FillRectangle(16, 36 - penSizes[5] / 2, 50, 36 + penSizes[5] / 2, color);
                 Zbytmap.Invalidate();
                 this.btnPenSizeMenu5.Source = Zbytmap;
 
                 Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 36 - (int)penSizes[6] / 2, 50, 36 + (int)penSizes[6] / 2, color);
+                Zbytmap.FillRectangle(16, 36 - penSizes[6] / 2, 50, 36 + penSizes[6] / 2, color);
                 Zbytmap.Invalidate();
                 this.btnPenSizeMenu6.Source = Zbytmap;
 
@@ -2234,7 +2234,7 @@ namespace tuya
                 //-----------------------------
 
 
-                double aspect = (double)this.tempPic.PixelWidth / (double)this.tempPic.PixelHeight;
+                double aspect = (double)this.tempPic.PixelWidth / this.tempPic.PixelHeight;
 
                 this.pictures[this.picturesCount] = new Image();
 
