@@ -32,7 +32,7 @@ namespace tuya
     {
         const string FILEEXTENSION = ".ink";
         const string XMLVERSION = ".1.3.8";
-        const string ZFOLDER = "data/";
+        const string DATAFOLDER = "data/";
         const string FILEEXTENSIONSMALL = ".small.png";
         const string FILEEXTENSIONPICTURES = ".png";
         const string LIVETILEFOLDER = "Shared/ShellContent/";
@@ -130,14 +130,14 @@ namespace tuya
             {
                 _isf = IsolatedStorageFile.GetUserStoreForApplication();
 
-                string seachstring = ZFOLDER + "TuYa ????-??-?? ??-??-?? ??.ink.small";
+                string seachstring = DATAFOLDER + "TuYa ????-??-?? ??-??-?? ??.ink.small";
                 // Enumerate files/sub folders of "root".
                 var SrcFiles = _isf.GetFileNames(seachstring);
                 foreach (var FileName in SrcFiles)
                 {
-                    if (_isf.FileExists(ZFOLDER + FileName))
+                    if (_isf.FileExists(DATAFOLDER + FileName))
                     {
-                        _isf.MoveFile(ZFOLDER + FileName,ZFOLDER + FileName + FILEEXTENSIONPICTURES);
+                        _isf.MoveFile(DATAFOLDER + FileName,DATAFOLDER + FileName + FILEEXTENSIONPICTURES);
                     }
                 }
             }
@@ -311,7 +311,7 @@ namespace tuya
 
                         using (IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication())
                         {
-                            XElement TileXML;
+                            XElement NoteXML;
 
                             Stroke stroke = new Stroke();
                             StrokeCollection strokeCollection = new StrokeCollection();
@@ -323,9 +323,9 @@ namespace tuya
                             TextReader reader = new StreamReader(fileStream);
 
 
-                            TileXML = XElement.Parse(reader.ReadToEnd());
+                            NoteXML = XElement.Parse(reader.ReadToEnd());
 
-                            foreach (XElement strokes in TileXML.Elements("Stroke" + XMLVERSION))
+                            foreach (XElement strokes in NoteXML.Elements("Stroke" + XMLVERSION))
                             {
 
                                 foreach (XElement drawingAttributesXML in strokes.Elements("Stroke.DrawingAttributes").Elements("DrawingAttributes"))
@@ -375,10 +375,10 @@ namespace tuya
                                 this.grid.Children.RemoveAt(this.grid.Children.IndexOf(pictures[i]));
                             }
                             picturesCount = 0;
-                            foreach (XElement strokes in TileXML.Elements("Pictures" + XMLVERSION))
+                            foreach (XElement pictureCollection in NoteXML.Elements("Pictures" + XMLVERSION))
                             {
 
-                                foreach (XElement pictures in strokes.Elements("Image"))
+                                foreach (XElement picture in pictureCollection.Elements("Image"))
                                 {
                                     string filenameFile = filename + String.Format(".{0:00}", picturesCount) + FILEEXTENSIONPICTURES;
 
@@ -392,8 +392,8 @@ namespace tuya
                                             bitmap.SetSource(stream);
                                         }
                                         this.pictures[picturesCount].Source = bitmap;
-                                        this.pictures[picturesCount].Height = Double.Parse(pictures.Attribute("Height").Value, System.Globalization.CultureInfo.InvariantCulture);
-                                        this.pictures[picturesCount].Width = Double.Parse(pictures.Attribute("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
+                                        this.pictures[picturesCount].Height = Double.Parse(picture.Attribute("Height").Value, System.Globalization.CultureInfo.InvariantCulture);
+                                        this.pictures[picturesCount].Width = Double.Parse(picture.Attribute("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
                                         this.pictures[picturesCount].Stretch = Stretch.Uniform;
 
                                         this.pictures[picturesCount].HorizontalAlignment = HorizontalAlignment.Left; ;
@@ -655,7 +655,7 @@ namespace tuya
 
 
                         // Create an XDocument object and XML string
-                        XDocument TileXML = new XDocument();
+                        XDocument NoteXML = new XDocument();
 
                         // First save the strokes
                         StrokeCollection strokes = new StrokeCollection();
@@ -688,10 +688,10 @@ namespace tuya
                                 // Build stroke stylus points
                                 XElement StylusPoint = new XElement("StylusPoint");
 
-                                XAttribute StrokeUsID = new XAttribute("X", sp.X);
+                                XAttribute StrokeStylusPointX = new XAttribute("X", sp.X);
                                 XAttribute StrokeStylusPointY = new XAttribute("Y", sp.Y);
 
-                                StylusPoint.Add(StrokeUsID, StrokeStylusPointY);
+                                StylusPoint.Add(StrokeStylusPointX, StrokeStylusPointY);
                                 StrokeStylusPoints.Add(StylusPoint);
                             }
                             // Add all settings and points to parent element
@@ -707,8 +707,8 @@ namespace tuya
                         {
                             XElement Picture = new XElement("Image");
 
-                            XAttribute width = new XAttribute("Height", this.pictures[i].Height);
-                            XAttribute height = new XAttribute("Width", this.pictures[i].Width);
+                            XAttribute height = new XAttribute("Height", this.pictures[i].Height);
+                            XAttribute width = new XAttribute("Width", this.pictures[i].Width);
 
                             XAttribute margin = new XAttribute("Margin", this.pictures[i].Margin);
                             XAttribute HorizontalAlignment = new XAttribute("HorizontalAlignment", this.pictures[i].HorizontalAlignment);
@@ -717,20 +717,20 @@ namespace tuya
 
 
 
-                            Picture.Add(height, width,margin,HorizontalAlignment,VerticalAlignment,Stretch);
+                            Picture.Add(width, height,margin,HorizontalAlignment,VerticalAlignment,Stretch);
 
                             PictureCollection.Add(Picture);
                         }
                         StrokeCollection.Add(PictureCollection);
 
                         var decl = new XDeclaration("1.0", "utf-8", "yes");
-                        TileXML = new XDocument(decl, StrokeCollection);
+                        NoteXML = new XDocument(decl, StrokeCollection);
 
                         IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream(filename, FileMode.Create, FolderFile);
 
                         TextWriter writer = new StreamWriter(fileStream);
 
-                        TileXML.Save(writer);
+                        NoteXML.Save(writer);
 
                         this._inkStroke = null;
 
@@ -808,9 +808,9 @@ namespace tuya
 
                         foreach (var FileName in _isf.GetFileNames(filename + "*"))
                         {
-                            if (_isf.FileExists(ZFOLDER + FileName))
+                            if (_isf.FileExists(DATAFOLDER + FileName))
                             {
-                                _isf.DeleteFile(ZFOLDER + FileName);
+                                _isf.DeleteFile(DATAFOLDER + FileName);
                             }
                             if (_isf.FileExists(LIVETILEFOLDER + FileName))
                             {
@@ -835,11 +835,11 @@ namespace tuya
             string seachstring;
             if (bgColorIndex < MAXNOTEBG)
             {
-                seachstring = ZFOLDER + "TuYa ????-??-?? ??-??-?? " + String.Format("{0:00}", bgColorIndex) + FILEEXTENSION;
+                seachstring = DATAFOLDER + "TuYa ????-??-?? ??-??-?? " + String.Format("{0:00}", bgColorIndex) + FILEEXTENSION;
             }
             else
             {
-                seachstring = ZFOLDER + "TuYa ????-??-?? ??-??-?? ??" + FILEEXTENSION;
+                seachstring = DATAFOLDER + "TuYa ????-??-?? ??-??-?? ??" + FILEEXTENSION;
             }
 
             filenames = _isf.GetFileNames(seachstring);
@@ -848,7 +848,7 @@ namespace tuya
 
             if (filenameIt >= 0)
             {
-                filename = ZFOLDER + filenames[filenameIt];
+                filename = DATAFOLDER + filenames[filenameIt];
             }
             else
             {
@@ -1129,7 +1129,7 @@ namespace tuya
                         {
                             filenameIt = filenames.Count() - 1;
                         }
-                        filename = ZFOLDER + filenames[filenameIt];
+                        filename = DATAFOLDER + filenames[filenameIt];
                         PageLoad();
                     }
 
@@ -1182,7 +1182,7 @@ namespace tuya
                         {
                             filenameIt = 0;
                         }
-                        filename = ZFOLDER + filenames[filenameIt];
+                        filename = DATAFOLDER + filenames[filenameIt];
                         PageLoad();
                     }
 
@@ -1354,23 +1354,23 @@ namespace tuya
         private void updatePenButton()
         {
 
-            WriteableBitmap Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+            WriteableBitmap bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
             WriteableBitmap resourceFile = new WriteableBitmap(0, 0).FromResource(@"images/pen.png");
 
-            Zbytmap.FillRectangle(16, 42 - penSizes[this.PenWidth] / 2, 50, 42 + penSizes[this.PenWidth] / 2, penColors[this.PenColor]);
+            bitmap.FillRectangle(16, 42 - penSizes[this.PenWidth] / 2, 50, 42 + penSizes[this.PenWidth] / 2, penColors[this.PenColor]);
             Rect sourceRect = new Rect(0, 0, resourceFile.PixelWidth, resourceFile.PixelHeight);
-            Zbytmap.Blit(new Point(-4, 0), resourceFile, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.Alpha);
-            Zbytmap.Invalidate();
+            bitmap.Blit(new Point(-4, 0), resourceFile, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.Alpha);
+            bitmap.Invalidate();
 
-            this.btnPen.Source = Zbytmap;
+            this.btnPen.Source = bitmap;
 
-            Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+            bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
             resourceFile = new WriteableBitmap(0, 0).FromResource(@"images/eraser.png");
 
-            Zbytmap.Blit(new Point(4, 0), resourceFile, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.Alpha);
-            Zbytmap.Invalidate();
+            bitmap.Blit(new Point(4, 0), resourceFile, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.Alpha);
+            bitmap.Invalidate();
 
-            this.btnEraser.Source = Zbytmap;
+            this.btnEraser.Source = bitmap;
 
             if (PenType == PENTYPE.PEN) { this.btnPenMenu.Source = this.btnPen.Source; }
             if (PenType == PENTYPE.ERASER) { this.btnPenMenu.Source = this.btnEraser.Source; }
@@ -1432,40 +1432,40 @@ namespace tuya
                 Color color = this.penColors[this.PenColor];
                 if (PenType == PENTYPE.PEN) { color = this.penColors[this.PenColor]; }
 
-                WriteableBitmap Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 36 - penSizes[0] / 2, 50, 36 + penSizes[0] / 2, color);
-                Zbytmap.Invalidate();
-                this.btnPenSizeMenu0.Source = Zbytmap;
+                WriteableBitmap bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+                bitmap.FillRectangle(16, 36 - penSizes[0] / 2, 50, 36 + penSizes[0] / 2, color);
+                bitmap.Invalidate();
+                this.btnPenSizeMenu0.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 36 - penSizes[1] / 2, 50, 36 + penSizes[1] / 2, color);
-                Zbytmap.Invalidate();
-                this.btnPenSizeMenu1.Source = Zbytmap;
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+                bitmap.FillRectangle(16, 36 - penSizes[1] / 2, 50, 36 + penSizes[1] / 2, color);
+                bitmap.Invalidate();
+                this.btnPenSizeMenu1.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 36 - penSizes[2] / 2, 50, 36 + penSizes[2] / 2, color);
-                Zbytmap.Invalidate();
-                this.btnPenSizeMenu2.Source = Zbytmap;
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+                bitmap.FillRectangle(16, 36 - penSizes[2] / 2, 50, 36 + penSizes[2] / 2, color);
+                bitmap.Invalidate();
+                this.btnPenSizeMenu2.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 36 - penSizes[3] / 2, 50, 36 + penSizes[3] / 2, color);
-                Zbytmap.Invalidate();
-                this.btnPenSizeMenu3.Source = Zbytmap;
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+                bitmap.FillRectangle(16, 36 - penSizes[3] / 2, 50, 36 + penSizes[3] / 2, color);
+                bitmap.Invalidate();
+                this.btnPenSizeMenu3.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 36 - penSizes[4] / 2, 50, 36 + penSizes[4] / 2, color);
-                Zbytmap.Invalidate();
-                this.btnPenSizeMenu4.Source = Zbytmap;
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+                bitmap.FillRectangle(16, 36 - penSizes[4] / 2, 50, 36 + penSizes[4] / 2, color);
+                bitmap.Invalidate();
+                this.btnPenSizeMenu4.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 36 - penSizes[5] / 2, 50, 36 + penSizes[5] / 2, color);
-                Zbytmap.Invalidate();
-                this.btnPenSizeMenu5.Source = Zbytmap;
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+                bitmap.FillRectangle(16, 36 - penSizes[5] / 2, 50, 36 + penSizes[5] / 2, color);
+                bitmap.Invalidate();
+                this.btnPenSizeMenu5.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 36 - penSizes[6] / 2, 50, 36 + penSizes[6] / 2, color);
-                Zbytmap.Invalidate();
-                this.btnPenSizeMenu6.Source = Zbytmap;
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+                bitmap.FillRectangle(16, 36 - penSizes[6] / 2, 50, 36 + penSizes[6] / 2, color);
+                bitmap.Invalidate();
+                this.btnPenSizeMenu6.Source = bitmap;
 
 
 
@@ -1551,40 +1551,40 @@ namespace tuya
             this.penColorMenu = !this.penColorMenu;
             if (this.penColorMenu)
             {
-                WriteableBitmap Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 20, 50, 40, penColors[0]);
-                Zbytmap.Invalidate();
-                this.btnPenColorMenu0.Source = Zbytmap;
+                WriteableBitmap bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+                bitmap.FillRectangle(16, 20, 50, 40, penColors[0]);
+                bitmap.Invalidate();
+                this.btnPenColorMenu0.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 20, 50, 40, penColors[1]);
-                Zbytmap.Invalidate();
-                this.btnPenColorMenu1.Source = Zbytmap;
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+                bitmap.FillRectangle(16, 20, 50, 40, penColors[1]);
+                bitmap.Invalidate();
+                this.btnPenColorMenu1.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 20, 50, 40, penColors[2]);
-                Zbytmap.Invalidate();
-                this.btnPenColorMenu2.Source = Zbytmap;
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+                bitmap.FillRectangle(16, 20, 50, 40, penColors[2]);
+                bitmap.Invalidate();
+                this.btnPenColorMenu2.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 20, 50, 40, penColors[3]);
-                Zbytmap.Invalidate();
-                this.btnPenColorMenu3.Source = Zbytmap;
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+                bitmap.FillRectangle(16, 20, 50, 40, penColors[3]);
+                bitmap.Invalidate();
+                this.btnPenColorMenu3.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 20, 50, 40, penColors[4]);
-                Zbytmap.Invalidate();
-                this.btnPenColorMenu4.Source = Zbytmap;
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+                bitmap.FillRectangle(16, 20, 50, 40, penColors[4]);
+                bitmap.Invalidate();
+                this.btnPenColorMenu4.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 20, 50, 40, penColors[5]);
-                Zbytmap.Invalidate();
-                this.btnPenColorMenu5.Source = Zbytmap;
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+                bitmap.FillRectangle(16, 20, 50, 40, penColors[5]);
+                bitmap.Invalidate();
+                this.btnPenColorMenu5.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
-                Zbytmap.FillRectangle(16, 20, 50, 40, penColors[6]);
-                Zbytmap.Invalidate();
-                this.btnPenColorMenu6.Source = Zbytmap;
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/base64x64.png");
+                bitmap.FillRectangle(16, 20, 50, 40, penColors[6]);
+                bitmap.Invalidate();
+                this.btnPenColorMenu6.Source = bitmap;
 
                 this.btnPenColorMenu0.Visibility = System.Windows.Visibility.Visible;
                 this.btnPenColorMenu1.Visibility = System.Windows.Visibility.Visible;
@@ -1703,7 +1703,7 @@ namespace tuya
                     Boolean stop = false;
 
                     System.Windows.Visibility visible;
-                    WriteableBitmap Zbytmap = new WriteableBitmap(0, 0);
+                    WriteableBitmap bitmap = new WriteableBitmap(0, 0);
                     WriteableBitmap resourceFile = new WriteableBitmap(0, 0);
 
                     for (int i = 0; i < MAXNOTEBUTTON; i++)
@@ -1718,18 +1718,18 @@ namespace tuya
                             int bgColorIndexLocal = System.Convert.ToInt32(temporaryFilename.Substring(temporaryFilename.Count() - 5, 1)) % MAXNOTEBG;
 
                             //Create Note background
-                            Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/colorNoteBase.png");
+                            bitmap = new WriteableBitmap(0, 0).FromResource(@"images/colorNoteBase.png");
 
                             //fill in notes colour
                             WriteableBitmap resourceFilecolorNote = new WriteableBitmap(0, 0);
                             resourceFilecolorNote = new WriteableBitmap(0, 0).FromResource(colorNote[bgColorIndexLocal]);
                             Rect sourceRect = new Rect(0, 0, resourceFilecolorNote.PixelWidth, resourceFilecolorNote.PixelHeight);
-                            Zbytmap.Blit(new Point(0, 10), resourceFilecolorNote, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.None);
+                            bitmap.Blit(new Point(0, 10), resourceFilecolorNote, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.None);
 
                             //fill in filename picture
-                            if (_isf.FileExists(ZFOLDER + filenames[filenameItLocal] + FILEEXTENSIONSMALL))
+                            if (_isf.FileExists(DATAFOLDER + filenames[filenameItLocal] + FILEEXTENSIONSMALL))
                             {
-                                using (var stream = _isf.OpenFile(ZFOLDER + filenames[filenameItLocal] + FILEEXTENSIONSMALL, FileMode.Open, FileAccess.Read))
+                                using (var stream = _isf.OpenFile(DATAFOLDER + filenames[filenameItLocal] + FILEEXTENSIONSMALL, FileMode.Open, FileAccess.Read))
                                 {
                                     resourceFile.SetSource(stream);
                                 }
@@ -1738,16 +1738,16 @@ namespace tuya
 
 
                                 sourceRect = new Rect(0, 0, resourceFile.PixelWidth, resourceFilecolorNote.PixelHeight);
-                                Zbytmap.Blit(new Point(43, 30), resourceFile, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.None);
+                                bitmap.Blit(new Point(43, 30), resourceFile, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.None);
                             }
 
                             //fill in pin-pin-pixel (without rotation because we only do 90Degree rotation of whole Image)
                             WriteableBitmap resourcePinFile = new WriteableBitmap(0, 0);
                             resourcePinFile = new WriteableBitmap(0, 0).FromResource(colorPin[System.Convert.ToInt32(temporaryFilename.Substring(temporaryFilename.Count() - 4 - MAXNOTEBG, 1)) % MAXNOTEBG]);
                             sourceRect = new Rect(0, 0, resourcePinFile.PixelWidth, resourcePinFile.PixelHeight);
-                            Zbytmap.Blit(new Point(57, -18), resourcePinFile, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.None);
+                            bitmap.Blit(new Point(57, -18), resourcePinFile, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.None);
 
-                            Zbytmap.Invalidate();
+                            bitmap.Invalidate();
                             visible = System.Windows.Visibility.Visible;
 
                         }
@@ -1758,32 +1758,32 @@ namespace tuya
 
                         if (i == 0)
                         {
-                            this.btnNote0.Source = Zbytmap;
+                            this.btnNote0.Source = bitmap;
                             this.btnNote0.Visibility = visible;
                         }
                         if (i == 1)
                         {
-                            this.btnNote1.Source = Zbytmap;
+                            this.btnNote1.Source = bitmap;
                             this.btnNote1.Visibility = visible;
                         }
                         if (i == 2)
                         {
-                            this.btnNote2.Source = Zbytmap;
+                            this.btnNote2.Source = bitmap;
                             this.btnNote2.Visibility = visible;
                         }
                         if (i == 3)
                         {
-                            this.btnNote3.Source = Zbytmap;
+                            this.btnNote3.Source = bitmap;
                             this.btnNote3.Visibility = visible;
                         }
                         if (i == 4)
                         {
-                            this.btnNote4.Source = Zbytmap;
+                            this.btnNote4.Source = bitmap;
                             this.btnNote4.Visibility = visible;
                         }
                         if (i == 5)
                         {
-                            this.btnNote5.Source = Zbytmap;
+                            this.btnNote5.Source = bitmap;
                             this.btnNote5.Visibility = visible;
                         }
 
@@ -1820,23 +1820,23 @@ namespace tuya
 
                 this.hideALLFiles();
                 Image clickedbutton = sender as Image;
-                if (clickedbutton.Name == "btnNote0") { filename = ZFOLDER + filenames[filenameItEnd]; }
-                if (clickedbutton.Name == "btnNote1") { filename = ZFOLDER + filenames[filenameItEnd - 1]; }
-                if (clickedbutton.Name == "btnNote2") { filename = ZFOLDER + filenames[filenameItEnd - 2]; }
-                if (clickedbutton.Name == "btnNote3") { filename = ZFOLDER + filenames[filenameItEnd - 3]; }
-                if (clickedbutton.Name == "btnNote4") { filename = ZFOLDER + filenames[filenameItEnd - 4]; }
-                if (clickedbutton.Name == "btnNote5") { filename = ZFOLDER + filenames[filenameItEnd - 5]; }
+                if (clickedbutton.Name == "btnNote0") { filename = DATAFOLDER + filenames[filenameItEnd]; }
+                if (clickedbutton.Name == "btnNote1") { filename = DATAFOLDER + filenames[filenameItEnd - 1]; }
+                if (clickedbutton.Name == "btnNote2") { filename = DATAFOLDER + filenames[filenameItEnd - 2]; }
+                if (clickedbutton.Name == "btnNote3") { filename = DATAFOLDER + filenames[filenameItEnd - 3]; }
+                if (clickedbutton.Name == "btnNote4") { filename = DATAFOLDER + filenames[filenameItEnd - 4]; }
+                if (clickedbutton.Name == "btnNote5") { filename = DATAFOLDER + filenames[filenameItEnd - 5]; }
                 //go back to real filenameIt
                 filenameIt = filenames.Count();
                 while ((--filenameIt) != -1)
                 {
-                    if (filename == ZFOLDER + filenames[filenameIt])
+                    if (filename == DATAFOLDER + filenames[filenameIt])
                     {
                         break;
                     }
                 }
 
-                filename = ZFOLDER + filenames[filenameIt];
+                filename = DATAFOLDER + filenames[filenameIt];
                 this.PageLoad();
 
                 this.AllFilesShown = false;
@@ -1975,7 +1975,7 @@ namespace tuya
             this.reminderMenu = !this.reminderMenu;
             if (this.reminderMenu)
             {
-                WriteableBitmap Zbytmap;
+                WriteableBitmap bitmap;
                 TextBlock localTextBlock = new TextBlock();
                 localTextBlock.FontSize = 20;
                 localTextBlock.Foreground = new SolidColorBrush(Colors.White);
@@ -1985,79 +1985,79 @@ namespace tuya
                 TimeSpan t;
                 
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/clockAlarm64x64.png");
-                myTranslation.Y = Zbytmap.PixelHeight - 31;
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/clockAlarm64x64.png");
+                myTranslation.Y = bitmap.PixelHeight - 31;
                 t = TimeSpan.FromMinutes(reminderTimes[0]);
                 localTextBlock.Text = new DateTime(t.Ticks).ToString("+H:mm");
-                Zbytmap.Render(localTextBlock, myTranslation);
-                Zbytmap.Invalidate();
-                this.btnReminderMenu00.Source = Zbytmap;
+                bitmap.Render(localTextBlock, myTranslation);
+                bitmap.Invalidate();
+                this.btnReminderMenu00.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/clockAlarm64x64.png");
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/clockAlarm64x64.png");
                 t = TimeSpan.FromMinutes(reminderTimes[1]);
                 localTextBlock.Text = new DateTime(t.Ticks).ToString("+H:mm");
-                Zbytmap.Render(localTextBlock, myTranslation);
-                Zbytmap.Invalidate();
-                this.btnReminderMenu01.Source = Zbytmap;
+                bitmap.Render(localTextBlock, myTranslation);
+                bitmap.Invalidate();
+                this.btnReminderMenu01.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/clockAlarm64x64.png");
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/clockAlarm64x64.png");
                 t = TimeSpan.FromMinutes(reminderTimes[2]);
                 localTextBlock.Text = new DateTime(t.Ticks).ToString("+H:mm");
-                Zbytmap.Render(localTextBlock, myTranslation);
-                Zbytmap.Invalidate();
-                this.btnReminderMenu02.Source = Zbytmap;
+                bitmap.Render(localTextBlock, myTranslation);
+                bitmap.Invalidate();
+                this.btnReminderMenu02.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/clockAlarm64x64.png");
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/clockAlarm64x64.png");
                 t = TimeSpan.FromMinutes(reminderTimes[3]);
                 localTextBlock.Text = new DateTime(t.Ticks).ToString("+H:mm");
-                Zbytmap.Render(localTextBlock, myTranslation);
-                Zbytmap.Invalidate();
-                this.btnReminderMenu03.Source = Zbytmap;
+                bitmap.Render(localTextBlock, myTranslation);
+                bitmap.Invalidate();
+                this.btnReminderMenu03.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/clockAlarm64x64.png");
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/clockAlarm64x64.png");
                 t = TimeSpan.FromMinutes(reminderTimes[4]);
                 localTextBlock.Text = new DateTime(t.Ticks).ToString("+H:mm");
-                Zbytmap.Render(localTextBlock, myTranslation);
-                Zbytmap.Invalidate();
-                this.btnReminderMenu04.Source = Zbytmap;
+                bitmap.Render(localTextBlock, myTranslation);
+                bitmap.Invalidate();
+                this.btnReminderMenu04.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/clockAlarm64x64.png");
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/clockAlarm64x64.png");
                 t = TimeSpan.FromMinutes(reminderTimes[5]);
                 localTextBlock.Text = new DateTime(t.Ticks).ToString("+H:mm");
-                Zbytmap.Render(localTextBlock, myTranslation);
-                Zbytmap.Invalidate();
-                this.btnReminderMenu05.Source = Zbytmap;
+                bitmap.Render(localTextBlock, myTranslation);
+                bitmap.Invalidate();
+                this.btnReminderMenu05.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/clockAlarm64x64.png");
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/clockAlarm64x64.png");
                 t = TimeSpan.FromMinutes(reminderTimes[6]);
                 localTextBlock.Text = new DateTime(t.Ticks).ToString("+H:mm");
-                Zbytmap.Render(localTextBlock, myTranslation);
-                Zbytmap.Invalidate();
-                this.btnReminderMenu06.Source = Zbytmap;
+                bitmap.Render(localTextBlock, myTranslation);
+                bitmap.Invalidate();
+                this.btnReminderMenu06.Source = bitmap;
 
                 myTranslation.X = 18;
-                myTranslation.Y = Zbytmap.PixelHeight - 28;
+                myTranslation.Y = bitmap.PixelHeight - 28;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/CalendarAlarm64x64.png");
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/CalendarAlarm64x64.png");
                 t = TimeSpan.FromMinutes(reminderTimes[7]);
                 localTextBlock.Text = t.Days.ToString("+0");
-                Zbytmap.Render(localTextBlock, myTranslation);
-                Zbytmap.Invalidate();
-                this.btnReminderMenu07.Source = Zbytmap;
+                bitmap.Render(localTextBlock, myTranslation);
+                bitmap.Invalidate();
+                this.btnReminderMenu07.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/CalendarAlarm64x64.png");
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/CalendarAlarm64x64.png");
                 t = TimeSpan.FromMinutes(reminderTimes[8]);
                 localTextBlock.Text = t.Days.ToString("+0");
-                Zbytmap.Render(localTextBlock, myTranslation);
-                Zbytmap.Invalidate();
-                this.btnReminderMenu08.Source = Zbytmap;
+                bitmap.Render(localTextBlock, myTranslation);
+                bitmap.Invalidate();
+                this.btnReminderMenu08.Source = bitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/CalendarAlarm64x64.png");
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/CalendarAlarm64x64.png");
                 t = TimeSpan.FromMinutes(reminderTimes[9]);
                 localTextBlock.Text = t.Days.ToString("+0");
-                Zbytmap.Render(localTextBlock, myTranslation);
-                Zbytmap.Invalidate();
-                this.btnReminderMenu09.Source = Zbytmap;
+                bitmap.Render(localTextBlock, myTranslation);
+                bitmap.Invalidate();
+                this.btnReminderMenu09.Source = bitmap;
 
 
                 this.btnReminderMenu00.Visibility = System.Windows.Visibility.Visible;
@@ -2253,11 +2253,11 @@ namespace tuya
                 this.pictures[this.picturesCount].Source = this.tempPic;
 
 
-                WriteableBitmap x = new WriteableBitmap(this.tempPic);
-                WriteableBitmap xs = x.Resize(System.Convert.ToInt32(this.pictures[this.picturesCount].Width), System.Convert.ToInt32(this.pictures[this.picturesCount].Height), WriteableBitmapExtensions.Interpolation.NearestNeighbor);
+                WriteableBitmap picture = new WriteableBitmap(this.tempPic);
+                WriteableBitmap smallPicture = picture.Resize(System.Convert.ToInt32(this.pictures[this.picturesCount].Width), System.Convert.ToInt32(this.pictures[this.picturesCount].Height), WriteableBitmapExtensions.Interpolation.NearestNeighbor);
 
                 //Save small picture
-                ExtendedImage img = xs.ToImage();
+                ExtendedImage img = smallPicture.ToImage();
 
                 PngEncoder pngEncoder = new PngEncoder();
 
@@ -2357,10 +2357,10 @@ namespace tuya
         {
             try
             {
-                WriteableBitmap Zbytmap;
+                WriteableBitmap bitmap;
                 WriteableBitmap pictureBitmap;
 
-                Zbytmap = new WriteableBitmap(0, 0).FromResource(@"images/bgTileBase.png");
+                bitmap = new WriteableBitmap(0, 0).FromResource(@"images/bgTileBase.png");
 
                 //Create Note background
                 string localfilename = this.filename;
@@ -2395,21 +2395,21 @@ namespace tuya
 
                 WriteableBitmap resourceFilecolorNote3 = resourceFilecolorNote.Resize(resourceFilecolorNote.PixelWidth - 5, resourceFilecolorNote.PixelHeight - 5, WriteableBitmapExtensions.Interpolation.Bilinear);
                 sourceRect = new Rect(0, 0, resourceFilecolorNote3.PixelWidth, resourceFilecolorNote3.PixelHeight);
-                Zbytmap.Blit(new Point(16, 0), resourceFilecolorNote3, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.None);
-                Zbytmap.Invalidate();
+                bitmap.Blit(new Point(16, 0), resourceFilecolorNote3, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.None);
+                bitmap.Invalidate();
 
-                localfilename = LIVETILEFOLDER + localfilename.Substring(ZFOLDER.Count()) + FILEEXTENSIONLIVETILE;
+                localfilename = LIVETILEFOLDER + localfilename.Substring(DATAFOLDER.Count()) + FILEEXTENSIONLIVETILE;
 
                 if (this._isf.FileExists(localfilename))
                 {
                     this._isf.DeleteFile(localfilename);
                 }
 
-                IsolatedStorageFileStream fileStreamTileXML = this._isf.CreateFile(localfilename);
+                IsolatedStorageFileStream fileStreamTile = this._isf.CreateFile(localfilename);
 
-                Zbytmap.SaveJpeg(fileStreamTileXML, 173, 173, 0, 100);
+                bitmap.SaveJpeg(fileStreamTile, 173, 173, 0, 100);
 
-                fileStreamTileXML.Close();
+                fileStreamTile.Close();
 
 
                 StandardTileData pinData;
@@ -2481,7 +2481,7 @@ namespace tuya
                     if (tile != null)
                     {
                         tile.Delete();
-                        _isf.DeleteFile(LIVETILEFOLDER + filename.Substring(ZFOLDER.Count()) + FILEEXTENSIONLIVETILE);
+                        _isf.DeleteFile(LIVETILEFOLDER + filename.Substring(DATAFOLDER.Count()) + FILEEXTENSIONLIVETILE);
                     }
                 }
                 catch (Exception E)
