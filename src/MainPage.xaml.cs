@@ -109,7 +109,7 @@ namespace tuya
         public int picturesCount;
         public BitmapImage tempPic;
 
-        public System.Collections.Generic.Stack<Stroke> m_stackRemovedStrokes = new System.Collections.Generic.Stack<Stroke>();
+        public Stack<Stroke> m_stackRemovedStrokes = new Stack<Stroke>();
 
         IEnumerable<ScheduledNotification> notifications;
         StylusPoint? _lastPoint = null;
@@ -206,14 +206,14 @@ namespace tuya
 
             hideALLFiles();
 
-            this.bgColorIndex = 4; //is changed later to actual screen
+            this.bgColorIndex = MAXNOTEBG; //is changed later to actual screen
             rescanDirectory(); // scan directory and set variable "filename"
 
 
             if (filenames.Count() > 0)
             {
                 PageLoad();
-                this.bgColorIndex = 4; //since it could be any color now
+                this.bgColorIndex = MAXNOTEBG; //since it could be any color now
             }
             else
             {
@@ -396,8 +396,8 @@ namespace tuya
                                         this.pictures[picturesCount].Width = Double.Parse(picture.Attribute("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
                                         this.pictures[picturesCount].Stretch = Stretch.Uniform;
 
-                                        this.pictures[picturesCount].HorizontalAlignment = HorizontalAlignment.Left; ;
-                                        this.pictures[picturesCount].VerticalAlignment = VerticalAlignment.Top; ;
+                                        this.pictures[picturesCount].HorizontalAlignment = HorizontalAlignment.Left;
+                                        this.pictures[picturesCount].VerticalAlignment = VerticalAlignment.Top;
                                         this.pictures[picturesCount].Margin = new Thickness(26,28,0,0);
 
 
@@ -461,14 +461,6 @@ namespace tuya
 
             if (captureElement != null)
             {
-
-                //check if the framework element is of type framework elementm cast it
-                FrameworkElement visualElement = captureElement as FrameworkElement;
-
-                double width = visualElement.ActualWidth;
-                double height = visualElement.ActualHeight;
-
-
                 //take the writable bitmap
                 WriteableBitmap bitmap = new WriteableBitmap(captureElement, new TranslateTransform());
 
@@ -607,12 +599,9 @@ namespace tuya
                         }
                         else
                         {
-                            int width = bitmap.PixelWidth;
-                            int height = bitmap.PixelHeight;
-
                             var stream = new System.IO.MemoryStream();
 
-                            bitmap.SaveJpeg(stream, width, height, 0, 100);
+                            bitmap.SaveJpeg(stream, bitmap.PixelWidth, bitmap.PixelHeight, 0, 100);
                             stream.Position = 0;
 
                             using (MediaLibrary mediaLibrary = new MediaLibrary())
@@ -654,13 +643,8 @@ namespace tuya
                     {
 
 
-                        // Create an XDocument object and XML string
-                        XDocument NoteXML = new XDocument();
-
                         // First save the strokes
-                        StrokeCollection strokes = new StrokeCollection();
-
-                        strokes = inkSurface.Strokes;
+                        StrokeCollection strokes = inkSurface.Strokes;
                         // Then start building the XML string
                         XElement StrokeCollection = new XElement("StrokeCollection");
 
@@ -724,7 +708,8 @@ namespace tuya
                         StrokeCollection.Add(PictureCollection);
 
                         var decl = new XDeclaration("1.0", "utf-8", "yes");
-                        NoteXML = new XDocument(decl, StrokeCollection);
+                        // Create an XDocument object and XML string
+                        XDocument NoteXML = new XDocument(decl, StrokeCollection);
 
                         IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream(filename, FileMode.Create, FolderFile);
 
@@ -1721,8 +1706,7 @@ namespace tuya
                             bitmap = new WriteableBitmap(0, 0).FromResource(@"images/colorNoteBase.png");
 
                             //fill in notes colour
-                            WriteableBitmap resourceFilecolorNote = new WriteableBitmap(0, 0);
-                            resourceFilecolorNote = new WriteableBitmap(0, 0).FromResource(colorNote[bgColorIndexLocal]);
+                            WriteableBitmap resourceFilecolorNote = new WriteableBitmap(0, 0).FromResource(colorNote[bgColorIndexLocal]);
                             Rect sourceRect = new Rect(0, 0, resourceFilecolorNote.PixelWidth, resourceFilecolorNote.PixelHeight);
                             bitmap.Blit(new Point(0, 10), resourceFilecolorNote, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.None);
 
@@ -1742,8 +1726,7 @@ namespace tuya
                             }
 
                             //fill in pin-pin-pixel (without rotation because we only do 90Degree rotation of whole Image)
-                            WriteableBitmap resourcePinFile = new WriteableBitmap(0, 0);
-                            resourcePinFile = new WriteableBitmap(0, 0).FromResource(colorPin[System.Convert.ToInt32(temporaryFilename.Substring(temporaryFilename.Count() - 4 - MAXNOTEBG, 1)) % MAXNOTEBG]);
+                            WriteableBitmap resourcePinFile = new WriteableBitmap(0, 0).FromResource(colorPin[System.Convert.ToInt32(temporaryFilename.Substring(temporaryFilename.Count() - 4 - 4, 1)) % MAXNOTEBG]);
                             sourceRect = new Rect(0, 0, resourcePinFile.PixelWidth, resourcePinFile.PixelHeight);
                             bitmap.Blit(new Point(57, -18), resourcePinFile, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.None);
 
@@ -2166,14 +2149,11 @@ namespace tuya
 
             Uri ReminderUri = new Uri("/MainPage.xaml" + ReminderParameter, UriKind.Relative);
 
-            DateTime ReminderDatum;
             DateTime ReminderNow;
             DateTime ReminderPlus;
             DateTime ReminderPlusPast;
 
             Reminder reminder;
-
-            ReminderDatum = DateTime.Now.Date;
 
             ReminderNow = DateTime.Now.AddMinutes(this.reminderTimes[this.reminderSelection]);
             ReminderPlus = ReminderNow.Date + ReminderNow.TimeOfDay;
@@ -2241,8 +2221,8 @@ namespace tuya
 
                 this.pictures[this.picturesCount].Stretch = Stretch.Uniform;
 
-                this.pictures[this.picturesCount].HorizontalAlignment = HorizontalAlignment.Left; ;
-                this.pictures[this.picturesCount].VerticalAlignment = VerticalAlignment.Top; ;
+                this.pictures[this.picturesCount].HorizontalAlignment = HorizontalAlignment.Left;
+                this.pictures[this.picturesCount].VerticalAlignment = VerticalAlignment.Top;
                 this.pictures[this.picturesCount].Margin = new Thickness(26,28,0,0);
 
                     this.pictures[this.picturesCount].Width = this.imgBackground.ActualWidth - 50;
@@ -2386,8 +2366,7 @@ namespace tuya
                     }
                 }
                 //fill in pin-pin-pixel (without rotation because we only do 90Degree rotation of whole Image)
-                WriteableBitmap resourcePinFile = new WriteableBitmap(0, 0);
-                resourcePinFile = new WriteableBitmap(0, 0).FromResource(colorPin[System.Convert.ToInt32(localfilename.Substring(localfilename.Count() - 4 - 4, 1)) % MAXNOTEBG]);
+                WriteableBitmap resourcePinFile = new WriteableBitmap(0, 0).FromResource(colorPin[System.Convert.ToInt32(localfilename.Substring(localfilename.Count() - 4 - 4, 1)) % MAXNOTEBG]);
                 sourceRect = new Rect(0, 0, resourcePinFile.PixelWidth, resourcePinFile.PixelHeight);
                 resourceFilecolorNote.Blit(new Point(57, -18), resourcePinFile, sourceRect, Colors.White, WriteableBitmapExtensions.BlendMode.None);
 
